@@ -263,12 +263,14 @@ namespace AllInOneSupportTool
         private void btnPatchManagement_Click(object sender, RoutedEventArgs e)
         {
             MessageBox.Show("Managing patches...");
+            Process.Start("ms-settings:windowsupdate-action");
             UpdateStatus("Patch management initiated.");
         }
 
         private void btnBackupRecovery_Click(object sender, RoutedEventArgs e)
         {
             MessageBox.Show("Backing up or recovering data...");
+            Process.Start("sdclt.exe");
             UpdateStatus("Backup/Recovery initiated.");
         }
 
