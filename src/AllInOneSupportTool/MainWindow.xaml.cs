@@ -49,8 +49,9 @@ namespace AllInOneSupportTool
                 string uninstallCommand = @"C:\Program Files (x86)\Kaseya\Agent\uninstall.exe";
                 if (File.Exists(uninstallCommand))
                 {
-                    Process.Start(uninstallCommand);
+                    Process uninstaller = Process.Start(uninstallCommand);
                     UpdateStatus("Uninstalling old Kaseya agent...");
+                    await Task.Run(() => uninstaller.WaitForExit());
                 }
                 else
                 {
@@ -184,8 +185,12 @@ namespace AllInOneSupportTool
                 string outputFile = Path.Combine(outputDirectory, "Image.wim");
                 string systemDrive = @"C:\"; // System drive to capture
 
-                // Run DISM command to capture the system image as WIM
-                string command = "/C dism /Capture-Image /ImageFile:\"" + outputFile + "\" /CaptureDir:" + systemDrive + " /Name:\"" + computerName + "\"";
+                // Keep the image's own folder out of the capture, beside DISM's default exclusions
+                string configFile = Path.Combine(outputDirectory, "WimScript.ini");
+                File.WriteAllText(configFile, "[ExclusionList]\r\n\"" + outputDirectory.Substring(systemDrive.Length - 1) + "\"\r\n\\$ntfs.log\r\n\\hiberfil.sys\r\n\\pagefile.sys\r\n\\swapfile.sys\r\n\"\\System Volume Information\"\r\n\\RECYCLER\r\n\\Windows\\CSC\r\n");
+
+                // Run DISM command to capture the system image as WIM, and keep its window open to show the result
+                string command = "/K dism /Capture-Image /ImageFile:\"" + outputFile + "\" /CaptureDir:" + systemDrive + " /Name:\"" + computerName + "\" /ConfigFile:\"" + configFile + "\"";
                 Process.Start("cmd.exe", command);
 
                 Dispatcher.Invoke(() => UpdateStatus("Image capture initiated. This may take some time."));
@@ -202,7 +207,7 @@ namespace AllInOneSupportTool
             try
             {
                 string pingTarget = "8.8.8.8"; // Ping Google's DNS
-                string command = "/C ping " + pingTarget;
+                string command = "/K ping " + pingTarget;
                 
                 Process.Start("cmd.exe", command);
                 UpdateStatus("Network diagnostics initiated.");
@@ -219,7 +224,7 @@ namespace AllInOneSupportTool
             try
             {
                 // Example: Running chkdsk on the C drive
-                string command = "/C chkdsk C:";
+                string command = "/K chkdsk C:";
                 Process.Start("cmd.exe", command);
                 UpdateStatus("Hardware diagnostics initiated. This may take some time.");
             }
@@ -234,7 +239,7 @@ namespace AllInOneSupportTool
         {
             try
             {
-                string command = "/C systeminfo";
+                string command = "/K systeminfo";
                 Process.Start("cmd.exe", command);
                 UpdateStatus("Inventory management initiated.");
             }
@@ -250,7 +255,7 @@ namespace AllInOneSupportTool
             try
             {
                 string command = "Write-Output 'This is where Office 365 removal script would run';";
-                Process.Start("powershell.exe", "/C " + command);
+                Process.Start("powershell.exe", "-NoExit /C " + command);
                 UpdateStatus("Script runner initiated.");
             }
             catch (Exception ex)
@@ -274,7 +279,7 @@ namespace AllInOneSupportTool
             UpdateStatus("Backup/Recovery initiated.");
         }
 
-        private void btnGenerateReport_Click(object sender, RoutedEventArgs e)
+        private async void btnGenerateReport_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -290,7 +295,8 @@ namespace AllInOneSupportTool
 
                 // Get system info and save it to a text file
                 string command = "/C systeminfo > \"" + outputFile + "\"";
-                Process.Start("cmd.exe", command);
+                Process report = Process.Start("cmd.exe", command);
+                await Task.Run(() => report.WaitForExit());
 
                 MessageBox.Show("Report generated at " + outputFile);
                 UpdateStatus("Report generated.");
