@@ -187,7 +187,13 @@ namespace AllInOneSupportTool
 
                 // Keep the image's own folder out of the capture, beside DISM's default exclusions
                 string configFile = Path.Combine(outputDirectory, "WimScript.ini");
-                File.WriteAllText(configFile, "[ExclusionList]\r\n\"" + outputDirectory.Substring(systemDrive.Length - 1) + "\"\r\n\\$ntfs.log\r\n\\hiberfil.sys\r\n\\pagefile.sys\r\n\\swapfile.sys\r\n\"\\System Volume Information\"\r\n\\RECYCLER\r\n\\Windows\\CSC\r\n");
+                File.WriteAllLines(configFile, new[]
+                {
+                    "[ExclusionList]",
+                    "\"" + outputDirectory.Substring(systemDrive.Length - 1) + "\"",
+                    @"\$ntfs.log", @"\hiberfil.sys", @"\pagefile.sys", @"\swapfile.sys",
+                    @"""\System Volume Information""", @"\RECYCLER", @"\Windows\CSC"
+                });
 
                 // Run DISM command to capture the system image as WIM, and keep its window open to show the result
                 string command = "/K dism /Capture-Image /ImageFile:\"" + outputFile + "\" /CaptureDir:" + systemDrive + " /Name:\"" + computerName + "\" /ConfigFile:\"" + configFile + "\"";
