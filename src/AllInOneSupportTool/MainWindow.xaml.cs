@@ -4,9 +4,6 @@ using System.IO;
 using System.Net;
 using System.Threading.Tasks;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Media.Animation;
-using Microsoft.Win32;
 
 namespace AllInOneSupportTool
 {

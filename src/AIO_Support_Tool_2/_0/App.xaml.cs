@@ -1,7 +1,4 @@
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Media.Animation;
-using Microsoft.Win32;
 
 namespace AIO_Support_Tool_2._0
 {

@@ -1,8 +1,3 @@
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Media.Animation;
-using Microsoft.Win32;
-
 namespace AIO_Support_Tool_2._0.Properties
 {
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
